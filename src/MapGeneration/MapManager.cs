@@ -48,6 +48,7 @@ namespace MapGeneration
 		/// Clears the grid first so passes always start from an empty map, then runs them in list
 		/// order; null entries are skipped.
 		/// </summary>
+		[Button]
 		public void GenerateMap()
 		{
 			CleanMap();
@@ -82,12 +83,14 @@ namespace MapGeneration
 			surface.BuildNavMesh();
 		}
 
+		[Button]
 		public void CleanMap()
 		{
 			m_grid.CleanVertices();
 			m_grid.CleanCells();
 		}
 	
+		[Button]
 		public void ReplaceTileConfig(TileConfig config)
 		{
 			Action<Object> destroy;

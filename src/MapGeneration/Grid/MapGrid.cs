@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using MapGeneration.Tile;
+using Sirenix.OdinInspector;
 using UnityEngine;
 
 namespace MapGeneration.Grid
@@ -43,6 +44,7 @@ namespace MapGeneration.Grid
         /// Normally this should be invoked once at the start of the scene lifecycle (OnEnable or Awake)
         /// Changing the configuration at runtime should be a design choice not a defect
         /// </summary>
+        [Button]
         public void Refresh()
         {
             // Cleaning first also destroys every child object, so tiles placed earlier are removed

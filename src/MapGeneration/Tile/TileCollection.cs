@@ -94,6 +94,7 @@ namespace MapGeneration.Tile
 		/// Rebuilds every collection from the flat tile list, throwing away earlier groupings; it
 		/// has to run before any lookup.
 		/// </summary>
+		[Button]
 		public void Build()
 		{
 			m_entryTiles = new TileCollection("ENTRY");

@@ -1,11 +1,12 @@
 using System.Collections.Generic;
+using Sirenix.OdinInspector;
 using UnityEngine;
 
 namespace MapGeneration.Tile
 {
 	public class TileObject : MonoBehaviour
 	{
-		[SerializeField] private Vector2Int m_dimension = new Vector2Int(1, 1);
+		[SerializeField, OnValueChanged(nameof(OnDimensionChange))] private Vector2Int m_dimension = new Vector2Int(1, 1);
 
 		public Vector2Int Dimension => m_dimension;
 
