@@ -137,9 +137,10 @@ namespace MapGeneration.Logic
 						continue;
 					}
 					
-					// Switches to a node only when its f score is no higher and its heuristic is
-					// strictly lower, so h breaks ties.
-					if (costToStart[cost] + costToEnd[cost] >= costToStart[nodeCost] + costToEnd[nodeCost] &&
+					// Switches to a node when its f score is lower, or equal with a strictly lower
+					// heuristic, so h breaks ties.
+					if (costToStart[cost] + costToEnd[cost] > costToStart[nodeCost] + costToEnd[nodeCost] ||
+					    costToStart[cost] + costToEnd[cost] == costToStart[nodeCost] + costToEnd[nodeCost] &&
 					    costToEnd[cost] > costToEnd[nodeCost])
 					{
 						cost = nodeCost;

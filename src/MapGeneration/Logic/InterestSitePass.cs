@@ -44,7 +44,7 @@ namespace MapGeneration.Logic
 
             for (int i = 0; i <= grid.Dimension.x; i++)
             {
-                for (int j = 0; j < grid.Dimension.y; j++)
+                for (int j = 0; j <= grid.Dimension.y; j++)
                 {
                     if (!grid.IsVertexActive(i, j))
                     {
