@@ -22,23 +22,23 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
             var copy = Clone(original);
-            if (copy is Component component)
-            {
-                component.transform.SetParent(parent);
-            }
+            TransformOf(copy)?.SetParent(parent);
             return (T)copy;
         }
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
             var copy = Clone(original);
-            if (copy is Component component)
+            var transform = TransformOf(copy);
+            if (transform != null)
             {
-                component.transform.position = position;
-                component.transform.rotation = rotation;
+                transform.position = position;
+                transform.rotation = rotation;
             }
             return (T)copy;
         }
+
+        private static Transform TransformOf(Object obj) => (obj as GameObject)?.transform ?? (obj as Component)?.transform;
 
         /// <summary>
         /// Clones the whole GameObject of a component or GameObject and returns the clone's
