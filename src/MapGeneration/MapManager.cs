@@ -113,8 +113,17 @@ namespace MapGeneration
 			foreach (var tile in tiles)
 			{
 				// A replacement is looked up by the old tile's type and accessibility; tiles with
-				// no match are left in place.
-				var newTile = config.GetTile(tile);
+				// no match are left in place. GetTile throws where the set has no match.
+				TileObject newTile;
+				try
+				{
+					newTile = config.GetTile(tile);
+				}
+				catch (Exception)
+				{
+					newTile = null;
+				}
+
 				if (newTile == null)
 				{
 					Debug.LogError($"Can't replace tile: {tile.name}");
