@@ -22,23 +22,19 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
             var copy = Clone(original);
-            TransformOf(copy)?.SetParent(parent);
+            TransformOf(copy).SetParent(parent);
             return (T)copy;
         }
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
             var copy = Clone(original);
-            var transform = TransformOf(copy);
-            if (transform != null)
-            {
-                transform.position = position;
-                transform.rotation = rotation;
-            }
+            TransformOf(copy).position = position;
+            TransformOf(copy).rotation = rotation;
             return (T)copy;
         }
 
-        private static Transform TransformOf(Object obj) => (obj as GameObject)?.transform ?? (obj as Component)?.transform;
+        private static Transform TransformOf(Object obj) => (obj as GameObject)?.transform ?? ((Component)obj).transform;
 
         /// <summary>
         /// Clones the whole GameObject of a component or GameObject and returns the clone's
@@ -46,19 +42,10 @@ namespace UnityEngine
         /// </summary>
         private static Object Clone(Object original)
         {
-            if (original is ScriptableObject)
-            {
-                return (Object)original.MemberwiseClone();
-            }
-
             var source = original as GameObject ?? ((Component)original).gameObject;
             var copy = source.Clone();
             copy.name = source.name + "(Clone)";
-            if (original is GameObject)
-            {
-                return copy;
-            }
-            return copy.Components[source.Components.IndexOf((Component)original)];
+            return original is GameObject ? copy : copy.Components[source.Components.IndexOf((Component)original)];
         }
 
         public static void Destroy(Object obj) => DestroyImmediate(obj);
