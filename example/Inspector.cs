@@ -26,10 +26,9 @@ public static class Inspector
     /// </summary>
     public static void Add(object target, string listName, params (string name, object value)[] fields)
     {
-        var listType = target.GetType().GetField(listName, Members).FieldType;
-        var list = (IList)target.GetType().GetField(listName, Members).GetValue(target) ??
-                   (IList)Activator.CreateInstance(listType);
-        var element = Activator.CreateInstance(listType.GetGenericArguments()[0]);
+        var field = target.GetType().GetField(listName, Members);
+        var list = (IList)field.GetValue(target) ?? (IList)Activator.CreateInstance(field.FieldType);
+        var element = Activator.CreateInstance(field.FieldType.GetGenericArguments()[0]);
         foreach (var (name, value) in fields)
         {
             Set(element, name, value);

@@ -149,7 +149,7 @@ public static class SceneBuilder
                     TileType.EXIT => 'X',
                     TileType.WAYPOINT => 'W',
                     TileType.INTEREST => 'I',
-                    _ => tile.Accessibility.ToCellAccessibility().Equals(new CellAccessibility(false, false, false, false)) ? '#' : '.'
+                    _ => tile.GetAccessibleIndices(i, j).Count > 0 ? '.' : '#'
                 });
             }
 
