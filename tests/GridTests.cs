@@ -49,6 +49,8 @@ public class GridTests
         Assert.Null(grid.Place(3, 1, Basic(true, false, false, false)));
         Assert.Null(grid.Assign(3, 1, Basic(false, false, false, false)));
         Assert.NotNull(grid.Assign(3, 1, Basic(true, false, false, false)));
+        // The same one-cell tile again matches every locked vertex, but its cell is taken.
+        Assert.Null(grid.Assign(3, 1, Basic(true, false, false, false)));
         Assert.True(grid.IsVertexLocked(4, 2));
     }
 

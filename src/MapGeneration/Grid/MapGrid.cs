@@ -184,8 +184,8 @@ namespace MapGeneration.Grid
 
         /// <summary>
         /// Differs from IsTileMatch: a mismatch is allowed on an unlocked vertex, because placing
-        /// the tile overwrites it. Only locked mismatches, or any locked interior vertex, reject
-        /// the spot.
+        /// the tile overwrites it. Only locked mismatches, any locked interior vertex, or an
+        /// assigned cell reject the spot.
         /// </summary>
         public bool CanAssignTile(int i, int j, TileObject tile)
         {
@@ -198,12 +198,12 @@ namespace MapGeneration.Grid
             if(IsVertexActive(i, maxZ) != tile.Accessibility.TopLeft && IsVertexLocked(i, maxZ)) return false;
             if(IsVertexActive(maxX, maxZ) != tile.Accessibility.TopRight && IsVertexLocked(maxX, maxZ)) return false;
 
-            //central
-            for(int u = 1; u < tile.Dimension.x; ++u)
+            //central vertices and cells; a one-cell-wide tile has no interior vertex
+            for(int u = 0; u < tile.Dimension.x; ++u)
             {
-                for (int v = 1; v < tile.Dimension.y; ++v)
+                for (int v = 0; v < tile.Dimension.y; ++v)
                 {
-                    if(IsVertexLocked(i + u, j + v)) return false;
+                    if(IsAssigned(i + u, j + v) || u > 0 && v > 0 && IsVertexLocked(i + u, j + v)) return false;
                 }
 
             }
