@@ -30,7 +30,7 @@ public class TileTests
     }
 
     [Fact]
-    public void SampleNeverPicksAZeroFrequencyTile()
+    public void SampleNeverPicksAZeroFrequencyTileWhileGetTileTakesTheFirstMatch()
     {
         var never = SceneBuilder.Tile("never", TileType.EXIT, new Vector2Int(1, 1), Closed());
         var always = SceneBuilder.Tile("always", TileType.EXIT, new Vector2Int(1, 1), Closed());
@@ -41,6 +41,10 @@ public class TileTests
 
         UnityEngine.Random.InitState(3);
         Assert.All(Enumerable.Range(0, 50), _ => Assert.Same(always, config.ExitTiles.Sample()));
+
+        // Corners alone, with no edge arrays, match a 1x1 tile; equal accessibilities hash alike.
+        Assert.Same(never, config.GetTile(TileType.EXIT, Closed()));
+        Assert.Contains(Closed(), new HashSet<TileAccessibility> { never.Accessibility, always.Accessibility });
     }
 
     [Fact]

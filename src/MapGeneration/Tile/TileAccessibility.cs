@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Linq;
 using UnityEngine;
 
@@ -122,6 +123,8 @@ namespace MapGeneration.Tile
 			return arr == null || arr.Length == 0;
 		}
 
+		private static bool[] OrEmpty(bool[] arr) => arr ?? Array.Empty<bool>();
+
 		/// <summary>
 		/// Returns null for non-basic tiles, because only the four corners map onto a cell key.
 		/// </summary>
@@ -160,8 +163,8 @@ namespace MapGeneration.Tile
 				return true;
 			}
 
-			// SequenceEqual throws if an array is null, so both sides need their edge arrays set.
-			return m_topLeft == other.m_topLeft && m_topRight == other.m_topRight && m_bottomLeft == other.m_bottomLeft && m_bottomRight == other.m_bottomRight && m_top.SequenceEqual(other.m_top) && m_bottom.SequenceEqual(other.m_bottom) && m_left.SequenceEqual(other.m_left) && m_right.SequenceEqual(other.m_right);
+			// A null edge array counts as empty, as in IsBasic.
+			return m_topLeft == other.m_topLeft && m_topRight == other.m_topRight && m_bottomLeft == other.m_bottomLeft && m_bottomRight == other.m_bottomRight && OrEmpty(m_top).SequenceEqual(OrEmpty(other.m_top)) && OrEmpty(m_bottom).SequenceEqual(OrEmpty(other.m_bottom)) && OrEmpty(m_left).SequenceEqual(OrEmpty(other.m_left)) && OrEmpty(m_right).SequenceEqual(OrEmpty(other.m_right));
 		}
 		public override bool Equals(object obj)
 		{
@@ -184,8 +187,7 @@ namespace MapGeneration.Tile
 		}
 
 		/// <summary>
-		/// The arrays are hashed by reference, not by content, so two equal objects with separate
-		/// arrays can hash differently.
+		/// The arrays are hashed by content, as Equals compares them, so equal objects hash alike.
 		/// </summary>
 		public override int GetHashCode()
 		{
@@ -193,10 +195,10 @@ namespace MapGeneration.Tile
 			hashCode = (hashCode * 397) ^ m_topRight.GetHashCode();
 			hashCode = (hashCode * 397) ^ m_bottomLeft.GetHashCode();
 			hashCode = (hashCode * 397) ^ m_bottomRight.GetHashCode();
-			hashCode = (hashCode * 397) ^ (m_top != null ? m_top.GetHashCode() : 0);
-			hashCode = (hashCode * 397) ^ (m_bottom != null ? m_bottom.GetHashCode() : 0);
-			hashCode = (hashCode * 397) ^ (m_left != null ? m_left.GetHashCode() : 0);
-			hashCode = (hashCode * 397) ^ (m_right != null ? m_right.GetHashCode() : 0);
+			hashCode = (hashCode * 397) ^ StructuralComparisons.StructuralEqualityComparer.GetHashCode(OrEmpty(m_top));
+			hashCode = (hashCode * 397) ^ StructuralComparisons.StructuralEqualityComparer.GetHashCode(OrEmpty(m_bottom));
+			hashCode = (hashCode * 397) ^ StructuralComparisons.StructuralEqualityComparer.GetHashCode(OrEmpty(m_left));
+			hashCode = (hashCode * 397) ^ StructuralComparisons.StructuralEqualityComparer.GetHashCode(OrEmpty(m_right));
 			return hashCode;
 		}
 	}
