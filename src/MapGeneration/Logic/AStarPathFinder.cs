@@ -112,7 +112,7 @@ namespace MapGeneration.Logic
 		/// </summary>
 		public List<Vector2Int> GetPath(MapGrid grid, Vector2Int start, Vector2Int end)
         {
-            var path = new List<Vector2Int>();
+            var openList = new List<Vector2Int>();
             var closedList = new HashSet<Vector2Int>();
             var costToStart = new Dictionary<Vector2Int, int>();
             var costToEnd = new Dictionary<Vector2Int, int>();
@@ -120,55 +120,54 @@ namespace MapGeneration.Logic
             var found = false;
             
             // before start node
-			path.Add(start);
+			openList.Add(start);
 			costToStart[start] = 0;
 			costToEnd[start] = m_heuristic.Estimate(this, start, end);
             
-			// The list named path is really the open list of candidate nodes, not the route.
-			while (path.Count > 0)
+			while (openList.Count > 0)
 			{
-				var cost = path[0];
+				var current = openList[0];
 				
 				//findLowestF
-				foreach (var nodeCost in path)
+				foreach (var node in openList)
 				{
-					if (nodeCost == cost)
+					if (node == current)
 					{
 						continue;
 					}
 					
 					// Switches to a node when its f score is lower, or equal with a strictly lower
 					// heuristic, so h breaks ties.
-					if (costToStart[cost] + costToEnd[cost] > costToStart[nodeCost] + costToEnd[nodeCost] ||
-					    costToStart[cost] + costToEnd[cost] == costToStart[nodeCost] + costToEnd[nodeCost] &&
-					    costToEnd[cost] > costToEnd[nodeCost])
+					if (costToStart[current] + costToEnd[current] > costToStart[node] + costToEnd[node] ||
+					    costToStart[current] + costToEnd[current] == costToStart[node] + costToEnd[node] &&
+					    costToEnd[current] > costToEnd[node])
 					{
-						cost = nodeCost;
+						current = node;
 					}
 				}
 
-				// remove current cost since we check it
-				path.Remove(cost);
+				// remove the current node since we check it
+				openList.Remove(current);
 				
-				// current cost is confirmed by closed list
-				closedList.Add(cost);
+				// the current node is confirmed by closed list
+				closedList.Add(current);
 				
 				// destination
-				if (cost == end)
+				if (current == end)
 				{
 					found = true;
 					break;
 				}
 
-				var neighbors = GetVertexNeighbors(grid, cost);
+				var neighbors = GetVertexNeighbors(grid, current);
 				
 				foreach (var neighbor in neighbors)
 				{
 					// non-origin and neighbor is diagonal
-					if (cost != start && neighbor.x != cost.x && neighbor.y != cost.y)
+					if (current != start && neighbor.x != current.x && neighbor.y != current.y)
 					{
 						// horizontal and vertical nodes are both locked
-						if (grid.IsVertexLocked(cost.x, neighbor.y) && grid.IsVertexLocked(neighbor.x, cost.y))
+						if (grid.IsVertexLocked(current.x, neighbor.y) && grid.IsVertexLocked(neighbor.x, current.y))
 						{
 							continue;
 						}
@@ -183,39 +182,39 @@ namespace MapGeneration.Logic
 					// if the neighbor has not confirmed (inside closed list), we will check it
 					if (!closedList.Contains(neighbor))
 					{
-						var neighborCostToStart = costToStart[cost] + NeighborCost(cost, neighbor);
+						var neighborCostToStart = costToStart[current] + NeighborCost(current, neighbor);
 						// 1. not inside open list or 2. can have a smaller path towards it
-						if (!path.Contains(neighbor) || neighborCostToStart < costToStart[neighbor])
+						if (!openList.Contains(neighbor) || neighborCostToStart < costToStart[neighbor])
 						{
 							costToStart[neighbor] = neighborCostToStart;
 							costToEnd[neighbor] = m_heuristic.Estimate(this, neighbor, end);
 							// shortest path is current path to this neighbor
-							parent[neighbor] = cost;
-							if (!path.Contains(neighbor))
+							parent[neighbor] = current;
+							if (!openList.Contains(neighbor))
 							{
-								path.Add(neighbor);
+								openList.Add(neighbor);
 							}
 						}
 					}
 				}
 			}
 			
-            var pathFinal = new List<Vector2Int>();
+            var path = new List<Vector2Int>();
             if (found)
             {
 	            // reconstruct path
-	            pathFinal.Add(end);
+	            path.Add(end);
 	            // Walks parent links back from the end; start has no parent, which stops the loop.
-	            while (parent.TryGetValue(end, out var newConstructed))
+	            while (parent.TryGetValue(end, out var previous))
 	            {
-		            pathFinal.Add(newConstructed);
-		            end = newConstructed;
+		            path.Add(previous);
+		            end = previous;
 	            }
 
-	            pathFinal.Reverse();
+	            path.Reverse();
             }
 
-            return pathFinal;
+            return path;
         }
 	}
 }
