@@ -117,8 +117,8 @@ namespace MapGeneration.Logic
 
                 // Picks two accessible indices: the first receives the incoming path, and the
                 // second becomes the start point for the next leg.
-                var foo = wayPoint.GetAccessibleIndices(x, y).GetRandoms(2);
-                var path = m_pathFinder.GetPath(grid, location, foo[0]);
+                var accessibleIndices = wayPoint.GetAccessibleIndices(x, y).GetRandoms(2);
+                var path = m_pathFinder.GetPath(grid, location, accessibleIndices[0]);
 
                 // If there is no route, the placed tile is undone and the same index i is retried
                 // with a freshly sampled tile.
@@ -141,7 +141,7 @@ namespace MapGeneration.Logic
                 i++;
                 // The next waypoint is searched for around the tile's second accessible index, not
                 // around the point where the path arrived.
-                location = foo[1];
+                location = accessibleIndices[1];
                 attempt = 0;
             }
         }
