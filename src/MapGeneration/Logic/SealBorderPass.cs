@@ -11,19 +11,19 @@ namespace MapGeneration.Logic
         /// Deactivates and locks every vertex on the outer ring, including the corners, which are
         /// set twice. Locking stops later steps that check the lock flag from reopening the ring.
         /// </summary>
-        public override void Run(MapGrid grids, TileConfig tiles)
+        public override void Run(MapGrid grid, TileConfig tiles)
         {
-            base.Run(grids, tiles);
-            for (int x = 0; x <= grids.Dimension.x; x++)
+            base.Run(grid, tiles);
+            for (int x = 0; x <= grid.Dimension.x; x++)
             {
-                grids.SetVertexActiveAndLock(x, 0, false);
-                grids.SetVertexActiveAndLock(x, grids.Dimension.y, false);
+                grid.SetVertexActiveAndLock(x, 0, false);
+                grid.SetVertexActiveAndLock(x, grid.Dimension.y, false);
             }
 
-            for (int y = 0; y <= grids.Dimension.y; y++)
+            for (int y = 0; y <= grid.Dimension.y; y++)
             {
-                grids.SetVertexActiveAndLock(0, y, false);
-                grids.SetVertexActiveAndLock(grids.Dimension.x, y, false);
+                grid.SetVertexActiveAndLock(0, y, false);
+                grid.SetVertexActiveAndLock(grid.Dimension.x, y, false);
             }
         }
     }
