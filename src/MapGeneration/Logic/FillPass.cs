@@ -24,14 +24,14 @@ namespace MapGeneration.Logic
 
                     // The key comes from the neighbours' open corners, so the chosen tile fits its
                     // surroundings.
-                    var tileConfig = grid.GetCellAccessibility(x, y);
+                    var accessibility = grid.GetCellAccessibility(x, y);
                     try
                     {
-                        grid.Assign(x, y, tiles.BasicTiles[tileConfig].Sample());
+                        grid.Assign(x, y, tiles.BasicTiles[accessibility].Sample());
                     }
                     catch (KeyNotFoundException)
                     {
-                        Debug.LogError($"No basic tile with {tileConfig}");
+                        Debug.LogError($"No basic tile with {accessibility}");
                     }
                 }
             }
