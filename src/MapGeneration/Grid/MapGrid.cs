@@ -252,7 +252,7 @@ namespace MapGeneration.Grid
         {
             // Shift from the first cell's center to the footprint's center. A 3x2 tile on 25 m
             // cells moves +25 in x and +12.5 in z.
-            Vector3 localPos = GetCellCenterWorld(i, j) +
+            Vector3 worldPos = GetCellCenterWorld(i, j) +
                               new Vector3(
                                   0.5f * ((tile.Dimension.x - 1) * CellSize.x), 0f,
                                   0.5f * ((tile.Dimension.y - 1) * CellSize.y));
@@ -260,7 +260,7 @@ namespace MapGeneration.Grid
             // Instantiated as a child so that CleanCells destroys it along with the other
             // children.
             var instance = GameObject.Instantiate(tile.gameObject, this.transform);
-            instance.transform.position = localPos;
+            instance.transform.position = worldPos;
             
             int maxX = i + tile.Dimension.x;
             int maxZ = j + tile.Dimension.y;
